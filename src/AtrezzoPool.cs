@@ -56,7 +56,7 @@ public class AtrezzoPool : MonoBehaviour
 
 	void PlaceAtrezzo()
 	{
-		int Random1 = Random.Range (0,AtrezzoObjectPool.Length - 1);
+		int Random1 = Random.Range (0,AtrezzoObjectPool.Length);
 
 		while (AtrezzoObjectPool[Random1].activeInHierarchy) 
 		{
@@ -72,7 +72,7 @@ public class AtrezzoPool : MonoBehaviour
 
 	void ActivateAtrezzo(GameObject atrezzo)
 	{
-		atrezzo.transform.position = PositionForAtrezzo[Random.Range(0,PositionForAtrezzo.Length-1)].position;
+		atrezzo.transform.position = PositionForAtrezzo[Random.Range(0,PositionForAtrezzo.Length)].position;
 		atrezzo.transform.eulerAngles = new Vector3(-90, Random.Range(0,359),0);
 		// The float range includes both ends; z keeps the prefab's own scale.
 		float Scale = Random.Range(0.4f, 0.7f);
@@ -97,6 +97,10 @@ public class AtrezzoPool : MonoBehaviour
 			AtrezzoObjectPool[i].transform.parent = parent;
 			AtrezzoObjectPool[i].SetActive(false);
 		}		
+
+		// Placing starts again as in Start; a pending placement is cancelled so one chain runs.
+		CancelInvoke("PlaceAtrezzo");
+		Invoke("PlaceAtrezzo", Random.Range(2,4));
 	}
 	
 	private void OnPlayerDestroyed(Notification note)

@@ -1,4 +1,6 @@
 using UnityEngine;
+using UnityEngine.iOS;
+using System.Reflection;
 
 public class ObjectActivationByDevice : MonoBehaviour
 {
@@ -32,9 +34,16 @@ public class ObjectActivationByDevice : MonoBehaviour
 	{
 		gameObject.SetActive(true);
 
-		// Whatever the device, the object ends Start inactive unless androidActivation is ticked,
-		// because this check reads no platform or model.
-		if (!androidActivation) 
+		// On iOS the flag named after the device's model decides (a model without one stays active);
+		// elsewhere androidActivation does.
+		bool activation = androidActivation;
+		if (Application.platform == RuntimePlatform.IPhonePlayer)
+		{
+			FieldInfo flag = GetType().GetField(Device.generation.ToString());
+			activation = flag == null || (bool)flag.GetValue(this);
+		}
+
+		if (!activation) 
 		{
 			gameObject.SetActive(false);
 		}

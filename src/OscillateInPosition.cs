@@ -16,8 +16,8 @@ public class OscillateInPosition : MonoBehaviour
 
 	// Update is called once per frame
 	void Update () {
-		// Y swings from -1 to +1 around the start point, one cycle every 2π ≈ 6.28 s.
+		// Y swings by Amplitude around the start point, Frequency radians a second since Start.
 		transform.position = new Vector3(OriginalPosition.x, 
-			                  OriginalPosition.y + Mathf.Sin(Time.time), OriginalPosition.z);
+			                  OriginalPosition.y + Amplitude * Mathf.Sin(Frequency * (Time.time - initTime)), OriginalPosition.z);
 	}
 }
