@@ -77,6 +77,7 @@ namespace UnityEngine
 			AudioListener.volume = 1;
 			AudioListener.pause = false;
 			Application.loadedLevelName = null;
+			Application.targetFrameRate = 0;
 			PlayerPrefs.DeleteSaved();
 			Random.InitState(0);
 		}
