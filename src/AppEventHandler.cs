@@ -286,6 +286,11 @@ public class AppEventHandler : MonoBehaviour
 	
 	private void OnGameCenterAuth(bool resultIsSucceeded)
 	{
+		if(!resultIsSucceeded)
+		{
+			return;
+		}
+
 		SingletonPlayerPref.Instance.PlayerConnected = 1;
 		
 		// A one-shot request: the flag is cleared so the leaderboard opens once per request.

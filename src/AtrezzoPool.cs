@@ -56,14 +56,18 @@ public class AtrezzoPool : MonoBehaviour
 
 	void PlaceAtrezzo()
 	{
-		int Random1 = Random.Range (0,AtrezzoObjectPool.Length);
-
-		while (AtrezzoObjectPool[Random1].activeInHierarchy) 
+		// With every prop in use, none is placed this time.
+		if (System.Array.Exists(AtrezzoObjectPool, atrezzo => !atrezzo.activeInHierarchy))
 		{
-			Random1 = Random.Range (0,AtrezzoObjectPool.Length);
-		}
+			int Random1 = Random.Range (0,AtrezzoObjectPool.Length);
 
-		ActivateAtrezzo(AtrezzoObjectPool[Random1]);
+			while (AtrezzoObjectPool[Random1].activeInHierarchy) 
+			{
+				Random1 = Random.Range (0,AtrezzoObjectPool.Length);
+			}
+
+			ActivateAtrezzo(AtrezzoObjectPool[Random1]);
+		}
 	 
 		if(!playerDestroyed)
 			Invoke("PlaceAtrezzo", Random.Range(1, 5));

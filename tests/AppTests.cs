@@ -117,10 +117,11 @@ public class AppTests
 	}
 
 	[Fact]
-	public void SignOutMarksThePlayerDisconnected()
+	public void SignOutAndAFailedSignInLeaveThePlayerDisconnected()
 	{
 		Launch();
 		Bridge.OnPlayerDisconnected();
+		Bridge.OnGameCenterAuth(false);
 		Assert.False(AppEventHandler.IsPlayerGameCenterAuthenticated());
 	}
 

@@ -75,7 +75,7 @@ public class GameTests
 	}
 
 	[Fact]
-	public void PlacingStopsOnceThePlayerIsDestroyedAndStartsAgainOnPlayAgain()
+	public void PlacingStopsOnceThePlayerIsDestroyedStartsAgainOnPlayAgainAndSkipsAFullPool()
 	{
 		Engine.Run(10);
 		Post(NotificationType.OnPlayerDestroyed);
@@ -85,6 +85,8 @@ public class GameTests
 		Assert.Equal(5 + 6, logic.transform.children.Count);
 		Engine.Run(3);
 		Assert.NotEmpty(PlacedProps());
+		logic.transform.children.ForEach(t => t.gameObject.SetActive(true));
+		Engine.Run(4);
 	}
 
 	[Fact]

@@ -97,7 +97,6 @@ namespace AlleTro
 		}
 	}
 
-	// The one on screen is Shown until the host answers it.
 	public class Dialog
 	{
 		public static Dialog Shown;

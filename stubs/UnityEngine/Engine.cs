@@ -19,9 +19,7 @@ namespace UnityEngine
 			scenes.Add((name, build));
 		}
 
-		/// <summary>
-		/// Each frame: Start before a behaviour's first Update, then time goes on, scaled, and due Invokes run.
-		/// </summary>
+		// Each frame: Start before a behaviour's first Update, then time goes on, scaled, and due Invokes run.
 		public static void Run(float seconds)
 		{
 			for (int frame = 0; frame < Math.Round(seconds / FrameTime) && !quit; frame++)

@@ -273,7 +273,6 @@ namespace UnityEngine
 		public HeaderAttribute(string header) { }
 	}
 
-	// Save writes a small file beside the program that the next launch reads back.
 	public static class PlayerPrefs
 	{
 		private static readonly string path = Path.Combine(AppContext.BaseDirectory, "PlayerPrefs.txt");
