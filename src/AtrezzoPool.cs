@@ -59,14 +59,14 @@ public class AtrezzoPool : MonoBehaviour
 		// With every prop in use, none is placed this time.
 		if (System.Array.Exists(AtrezzoObjectPool, atrezzo => !atrezzo.activeInHierarchy))
 		{
-			int Random1 = Random.Range (0,AtrezzoObjectPool.Length);
+			int index = Random.Range (0,AtrezzoObjectPool.Length);
 
-			while (AtrezzoObjectPool[Random1].activeInHierarchy) 
+			while (AtrezzoObjectPool[index].activeInHierarchy) 
 			{
-				Random1 = Random.Range (0,AtrezzoObjectPool.Length);
+				index = Random.Range (0,AtrezzoObjectPool.Length);
 			}
 
-			ActivateAtrezzo(AtrezzoObjectPool[Random1]);
+			ActivateAtrezzo(AtrezzoObjectPool[index]);
 		}
 	 
 		if(!playerDestroyed)
